@@ -1,0 +1,12 @@
+namespace Quarovan.WTIPiping
+{
+    public enum PipingCharacteristicPointType
+    {
+        None,
+        DikeToeAtPolder,
+        DitchDikeSide,
+        BottomDitchDikeSide,
+        BottomDitchPolderSide,
+        DitchPolderSide
+    }
+}
