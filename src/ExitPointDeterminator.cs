@@ -245,7 +245,8 @@ namespace Quarovan.WTIPiping
                 PhiPolder = PhiPolder,
                 PhiExit = DeterminePhiAtX(point.X),
                 ModelFactorUplift = ModelFactorUplift,
-                VolumetricWeightOfWater = VolumetricWeightOfWater
+                VolumetricWeightOfWater = VolumetricWeightOfWater,
+                Language = Language
             };
         }
 
@@ -308,7 +309,8 @@ namespace Quarovan.WTIPiping
                 SurfaceLevel = point.Z,
                 TopOfLayerToBeEvaluated = top,
                 MinimumThicknessCoverLayer = MinimumThicknessCoverLayer,
-                IsUseOvenDryUnitWeight = IsUseOvenDryUnitWeight
+                IsUseOvenDryUnitWeight = IsUseOvenDryUnitWeight,
+                Language = Language
             };
         }
 
