@@ -231,7 +231,7 @@ namespace Quarovan.WTIPiping
         {
             var upliftCalculator = InitializeUpliftCalculator(point);
             double bottomStress = DetermineBottomStress(point, out layerName);
-            upliftCalculator.EffectiveStress = DetermineEffectiveStress(point, bottomStress, layerName);
+            upliftCalculator.EffectiveStress = DetermineEffectiveStress(point, bottomStress, ref layerName);
             return upliftCalculator;
         }
 
@@ -263,7 +263,7 @@ namespace Quarovan.WTIPiping
             return 0;
         }
 
-        private double DetermineEffectiveStress(PipingPoint point, double bottomStress, string layerName)
+        private double DetermineEffectiveStress(PipingPoint point, double bottomStress, ref string layerName)
         {
             double? topStress = null;
             if (SoilProfile.TopAquiferLayer != null)

@@ -42,6 +42,11 @@ namespace Quarovan.WTIPiping.Tests
             var results = determinator.GetUpliftLocationAndResultList();
             Assert.Equal(Enumerable.Range(0, 21).Select(i => i*0.5), results.Select(result => result.X));
             Assert.Equal(0.9363917503, results[1].UpliftFactor, 9);
+
+            var withTopAquifer = CreateDeterminator();
+            withTopAquifer.SoilProfile = Profile(Clay(0), Sand(-4, "Upper sand"), Clay(-5), Sand(-6));
+            withTopAquifer.Calculate();
+            Assert.Equal("Upper sand", withTopAquifer.LayerWhereUpliftOccuresId);
         }
 
         [Fact]
