@@ -374,6 +374,11 @@ namespace Quarovan.WTIPiping
 
         public string GetMainResult()
         {
+            if (ExitPoint == null)
+            {
+                return this.Translate("NoExitPointFound");
+            }
+
             return "ExitPoint.X = " + ExitPoint.X + " ExitPoint.Z = " + ExitPoint.Z;
         }
     }

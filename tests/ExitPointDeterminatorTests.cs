@@ -58,6 +58,7 @@ namespace Quarovan.WTIPiping.Tests
             determinator.Calculate();
 
             Assert.Null(determinator.ExitPoint);
+            Assert.Equal("Er is geen uittredepunt gevonden.", determinator.GetMainResult());
         }
 
         [Fact]
