@@ -14,7 +14,7 @@ namespace Quarovan.WTIPiping
     public class ExitPointDeterminator : BaseCalculator
     {
         /// <summary>
-        /// Filled by StartCalculation and never cleared, so each Calculate call appends to it.
+        /// Cleared and filled by StartCalculation, so it holds the points of the last Calculate call.
         /// </summary>
         private readonly List<UpliftLocationAndResult> upliftLocationAndResultList = new List<UpliftLocationAndResult>();
         /// <summary>
@@ -46,6 +46,7 @@ namespace Quarovan.WTIPiping
             // Must run first, because every uplift evaluation reads phiToe through
             // DeterminePhiAtX.
             DeterminePhiToe();
+            upliftLocationAndResultList.Clear();
             var relevantSurfaceLinePoints = DetermineRelevantSurfacePointList();
             // Materialized once so the list fill and the search below see the same points.
             var relevantSurfacePointsList = relevantSurfaceLinePoints as PipingPoint[] ?? relevantSurfaceLinePoints.ToArray();
