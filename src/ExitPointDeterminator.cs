@@ -180,32 +180,32 @@ namespace Quarovan.WTIPiping
             double prevX = originalLineArray.First().X;
 
             const double maxSubLayerWidth = 0.5;
-            foreach (var bc in originalLineArray)
+            foreach (var point in originalLineArray)
             {
-                while (bc.X > (prevX + maxSubLayerWidth))
+                while (point.X > (prevX + maxSubLayerWidth))
                 {
-                    var newPipingpoint = new PipingPoint(bc, PipingCharacteristicPointType.None)
+                    var newPipingPoint = new PipingPoint(point, PipingCharacteristicPointType.None)
                     {
                         X = prevX + maxSubLayerWidth
                     };
                     // checkedList is never empty here. The first point has X equal to prevX, so it
                     // is added before any insertion.
-                    if (newPipingpoint.X > checkedList.Last().X)
+                    if (newPipingPoint.X > checkedList.Last().X)
                     {
-                        newPipingpoint.Z = checkedList.Last().Z + (
-                                                   ((newPipingpoint.X - checkedList.Last().X)/
-                                                    (bc.X - checkedList.Last().X)
+                        newPipingPoint.Z = checkedList.Last().Z + (
+                                                   ((newPipingPoint.X - checkedList.Last().X)/
+                                                    (point.X - checkedList.Last().X)
                                                    ) *
-                                                   (bc.Z - checkedList.Last().Z));
-                        checkedList.Add(newPipingpoint);
+                                                   (point.Z - checkedList.Last().Z));
+                        checkedList.Add(newPipingPoint);
                     }
                     // prevX follows inserted positions, not original points, so the grid stays on
                     // first X plus multiples of 0.5. Example: after 1.0 and 1.2, a next point at
                     // 2.0 adds 1.5 and then 2.0.
-                    prevX = newPipingpoint.X;
+                    prevX = newPipingPoint.X;
                 }
 
-                checkedList.Add(bc);
+                checkedList.Add(point);
             }
 
             return checkedList;
@@ -340,7 +340,7 @@ namespace Quarovan.WTIPiping
         /// </summary>
         private double DeterminePhiAtX(double x)
         {
-            double phiX = GetLocalDikeToe().X;
+            double dikeToeX = GetLocalDikeToe().X;
 
             // A non-positive or NaN leakage length gives polder head everywhere, so no division by
             // zero or by NaN takes place.
@@ -349,7 +349,7 @@ namespace Quarovan.WTIPiping
                 return PhiPolder;
             }
 
-            var exponent = Math.Exp((phiX - x)/LeakageLength);
+            var exponent = Math.Exp((dikeToeX - x)/LeakageLength);
 
             if (double.IsNaN(exponent))
                 throw new PipingException<ExitPointDeterminator>(this.Translate("NaNResultError"));

@@ -93,9 +93,9 @@ namespace Quarovan.WTIPiping
 
             // With no head difference or a negative gradient, the divisor is 0, so a positive Ich
             // gives an infinite FoSh.
-            var temp = Math.Abs(PhiExit - HExit) < 0.00000001 ? 0.0 : Math.Max(0.0, gradient);
+            var divisor = Math.Abs(PhiExit - HExit) < 0.00000001 ? 0.0 : Math.Max(0.0, gradient);
 
-            foSh = Ich/temp;
+            foSh = Ich/divisor;
         }
 
         private double GetGradient()
