@@ -59,14 +59,14 @@ namespace Quarovan.WTIPiping
             // at X 19, so the width is 9.
             if (SurfaceLine.DitchPolderSide.Z > SurfaceLine.DitchDikeSide.Z)
             {
-                double intersectionX = DetermineEffectiveWidthDitch(SurfaceLine.DitchPolderSide,
+                double intersectionX = DetermineSlopeIntersectionX(SurfaceLine.DitchPolderSide,
                     SurfaceLine.BottomDitchPolderSide, SurfaceLine.DitchDikeSide);
                 return intersectionX - SurfaceLine.DitchDikeSide.X;
             }
 
             if (SurfaceLine.DitchPolderSide.Z < SurfaceLine.DitchDikeSide.Z)
             {
-                double intersectionX = DetermineEffectiveWidthDitch(SurfaceLine.DitchDikeSide,
+                double intersectionX = DetermineSlopeIntersectionX(SurfaceLine.DitchDikeSide,
                     SurfaceLine.BottomDitchDikeSide, SurfaceLine.DitchPolderSide);
                 return SurfaceLine.DitchPolderSide.X - intersectionX;
             }
@@ -131,7 +131,7 @@ namespace Quarovan.WTIPiping
             ParameterIsNaN(PhreaticLevel, "PhreaticLevel", errors);
             ParameterIsNaN(ExitPointXCoordinate, "ExitPointXCoordinate", errors);
         }
-        private double DetermineEffectiveWidthDitch(PipingPoint topHighSide, PipingPoint bottomHighSide,
+        private double DetermineSlopeIntersectionX(PipingPoint topHighSide, PipingPoint bottomHighSide,
             PipingPoint topLowSide)
         {
             const PipingCharacteristicPointType pointType = PipingCharacteristicPointType.None;
@@ -139,8 +139,8 @@ namespace Quarovan.WTIPiping
             var ditchHeightPoint = new PipingPoint(topHighSide.X, topLowSide.Z, pointType);
 
             PipingPoint intersectionPoint;
-            var intersectionExecutor = new LineIntersectionHelper();
-            intersectionExecutor.DetermineIf2DLinesIntersectStrictly(topHighSide, bottomHighSide,
+            var intersectionHelper = new LineIntersectionHelper();
+            intersectionHelper.DetermineIf2DLinesIntersectStrictly(topHighSide, bottomHighSide,
                 topLowSide, ditchHeightPoint, out intersectionPoint);
 
             return intersectionPoint.X;
@@ -168,10 +168,10 @@ namespace Quarovan.WTIPiping
         private double CalculateEffectiveHeight(double topLevel)
         {
             // Only X matters here; Z 0 is never used for ditch membership.
-            var exitpoint = new PipingPoint(ExitPointXCoordinate, 0, PipingCharacteristicPointType.None);
+            var exitPoint = new PipingPoint(ExitPointXCoordinate, 0, PipingCharacteristicPointType.None);
             var surfaceLevel = SurfaceLine.GetZatX(ExitPointXCoordinate);
             // Both ditch tops count as part of the ditch.
-            if (IsPointPartOfDitch(exitpoint))
+            if (IsPointPartOfDitch(exitPoint))
             {
                 return DetermineThicknessCoverLayerAtDitch(topLevel);
             }
