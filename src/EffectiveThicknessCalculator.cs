@@ -297,14 +297,12 @@ namespace Quarovan.WTIPiping
         public EffectiveThicknessCalculator FillFromDebugFile(string filename)
         {
             var serialize = new XmlSerializer(GetType());
-            EffectiveThicknessCalculator pipingCalculatorXml;
             if (!System.IO.File.Exists(filename))
                 return null;
             using (System.IO.TextReader reader = new System.IO.StreamReader(filename))
             {
-                pipingCalculatorXml = ((EffectiveThicknessCalculator)serialize.Deserialize(reader));
+                return (EffectiveThicknessCalculator)serialize.Deserialize(reader);
             }
-            return pipingCalculatorXml;
         }
 
         public string GetMainResult()

@@ -95,8 +95,7 @@ namespace Quarovan.WTIPiping
             // phiToe must be set before the uplift calculator is prepared, because preparing it
             // reads phiToe.
             DeterminePhiToe();
-            string ignoredOutput;
-            var upliftCalculatorError = PrepareUpliftCalculator(dikeToe, out ignoredOutput).Validate();
+            var upliftCalculatorError = PrepareUpliftCalculator(dikeToe, out _).Validate();
             errors.AddRange(upliftCalculatorError);
 
             var topAquifer = DetermineTopOfAquiferLayerToBeEvaluated();
@@ -153,7 +152,7 @@ namespace Quarovan.WTIPiping
 
             // Points on the river side of the toe are dropped and the rest are sorted by X.
             // Requires an inward dike toe.
-            var surfaceLinePoints = SurfaceLine.Points.Cast<PipingPoint>()
+            var surfaceLinePoints = SurfaceLine.Points
                 .Where(point => point.X >= startSurfacePoint.X)
                 .OrderBy(point => point.X);
 
@@ -363,14 +362,12 @@ namespace Quarovan.WTIPiping
         public ExitPointDeterminator FillFromDebugFile(string filename)
         {
             var serialize = new XmlSerializer(GetType());
-            ExitPointDeterminator pipingCalculatorXml;
             if (!System.IO.File.Exists(filename))
                 return null;
             using (System.IO.TextReader reader = new System.IO.StreamReader(filename))
             {
-                pipingCalculatorXml = ((ExitPointDeterminator)serialize.Deserialize(reader));
+                return (ExitPointDeterminator)serialize.Deserialize(reader);
             }
-            return pipingCalculatorXml;
         }
 
         public string GetMainResult()

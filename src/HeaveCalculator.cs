@@ -106,14 +106,12 @@ namespace Quarovan.WTIPiping
         public HeaveCalculator FillFromDebugFile(string filename)
         {
             var serialize = new XmlSerializer(GetType());
-            HeaveCalculator pipingCalculatorXml;
             if (!System.IO.File.Exists(filename))
                 return null;
             using (System.IO.TextReader reader = new System.IO.StreamReader(filename))
             {
-                pipingCalculatorXml = ((HeaveCalculator)serialize.Deserialize(reader));
+                return (HeaveCalculator)serialize.Deserialize(reader);
             }
-            return pipingCalculatorXml;
         }
 
         public string GetMainResult()
